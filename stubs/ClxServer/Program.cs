@@ -61,6 +61,10 @@ namespace ClxServer
             Thread.Sleep(Timeout.Infinite);
         }
 
+        /// <summary>
+        /// Service over the given tables
+        /// </summary>
+        /// <param name="data">Tables of data.json</param>
         Server(DataSet data)
         {
             this.data = data;
