@@ -27,8 +27,7 @@ namespace ClxServer
         /// Start the service in the background
         /// </summary>
         /// <param name="prefix">Base address, such as http://127.0.0.1:5080/</param>
-        /// <returns>The running listener</returns>
-        public static HttpListener Start(string prefix)
+        public static void Start(string prefix)
         {
             Server server = new Server(JsonConvert.DeserializeObject<DataSet>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json"))));
             HttpListener listener = new HttpListener();
@@ -46,7 +45,6 @@ namespace ClxServer
                     ctx.Response.Close();
                 }
             }) { IsBackground = true }.Start();
-            return listener;
         }
 
         /// <summary>
