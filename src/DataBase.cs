@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
 using System.Net;
 using System.Net.Sockets;
@@ -130,7 +131,13 @@ namespace Config
                                 }
                             }
                             break;
-                        default: pro.SetValue(_Model, str, null); break;
+                        default:
+                            try
+                            {
+                                pro.SetValue(_Model, pro.PropertyType.IsInstanceOfType(str) ? str : TypeDescriptor.GetConverter(pro.PropertyType).ConvertFromString(str), null);
+                            }
+                            catch { }
+                            break;
                     }
                 }
             }
@@ -272,7 +279,7 @@ namespace Config
                         if (IsEncod)
                             zhi = GetEncoding(pro.GetValue(t, null).ToString()).Replace("'", "'").Replace("\"", "\\\"");
                         else
-                            zhi = pro.GetValue(t, null).ToString();
+                            zhi = pro.GetValue(t, null).ToString().Replace("\\", "\\\\").Replace("\"", "\\\"");
                     }
                     strjson += ziduan + ":\"" + zhi + "\",";
                 }
@@ -451,7 +458,11 @@ namespace Config
                             }
                             break;
                         default:
-                            pro.SetValue(_Model, vl.ToString(), null);
+                            try
+                            {
+                                pro.SetValue(_Model, pro.PropertyType.IsInstanceOfType(vl.ToString()) ? vl.ToString() : TypeDescriptor.GetConverter(pro.PropertyType).ConvertFromString(vl.ToString()), null);
+                            }
+                            catch { }
                             break;
                     }
                 }

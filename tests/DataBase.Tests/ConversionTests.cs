@@ -19,6 +19,7 @@ namespace DataBase.Tests
         public DateTime RKRQ { get; set; }
         public int? SL { get; set; }
         public string S_NBBM { get; set; }
+        public long QTY { get; set; }
         [Property(update = false)]
         public string BZ { get; set; }
     }
@@ -33,8 +34,8 @@ namespace DataBase.Tests
         [Fact]
         public void JsonToModelAndList_ConvertEachPropertyType()
         {
-            Goods g = db.GetJsonToModel<Goods>("{\"NAME\":\"Steel+pipe\",\"ID\":\"7\",\"PRICE\":\"12.5\",\"YX\":\"true\",\"RKRQ\":\"2026-01-05+08%3a30%3a00\",\"SL\":\"3\"}");
-            Assert.Equal(("Steel pipe", 7, 12.5, true, new DateTime(2026, 1, 5, 8, 30, 0), (int?)3), (g.NAME, g.ID, g.PRICE, g.YX, g.RKRQ, g.SL));
+            Goods g = db.GetJsonToModel<Goods>("{\"NAME\":\"Steel+pipe\",\"ID\":\"7\",\"PRICE\":\"12.5\",\"YX\":\"true\",\"RKRQ\":\"2026-01-05+08%3a30%3a00\",\"SL\":\"3\",\"QTY\":\"9\"}");
+            Assert.Equal(("Steel pipe", 7, 12.5, true, new DateTime(2026, 1, 5, 8, 30, 0), (int?)3, 9L), (g.NAME, g.ID, g.PRICE, g.YX, g.RKRQ, g.SL, g.QTY));
             List<Goods> lst = db.GetJsonToModelList<Goods>("[{\"ID\":\"1\"},{\"ID\":\"2\"}]");
             Assert.Equal(new[] { 1, 2 }, lst.ConvertAll(x => x.ID));
         }
@@ -80,10 +81,11 @@ namespace DataBase.Tests
             dt.Columns.Add("ID");
             dt.Columns.Add("NAME");
             dt.Columns.Add("RKRQ");
-            dt.Rows.Add("4", "Glass panel", "2026-04-02 16:45:00");
+            dt.Columns.Add("QTY");
+            dt.Rows.Add("4", "Glass panel", "2026-04-02 16:45:00", "8");
             dt.Rows.Add("5", "Timber board", "bad date");
             Goods g = db.GetModelToDataRow<Goods>(dt.Columns, dt.Rows[0]);
-            Assert.Equal((4, "Glass panel", new DateTime(2026, 4, 2, 16, 45, 0)), (g.ID, g.NAME, g.RKRQ));
+            Assert.Equal((4, "Glass panel", new DateTime(2026, 4, 2, 16, 45, 0), 8L), (g.ID, g.NAME, g.RKRQ, g.QTY));
             List<Goods> lst = db.GetModelListToDataTable<Goods>(dt);
             Assert.Equal((2, "Timber board", DateTime.MinValue), (lst.Count, lst[1].NAME, lst[1].RKRQ));
         }
@@ -96,10 +98,11 @@ namespace DataBase.Tests
         }
 
         [Fact]
-        public void ModelToJsonAndBack_KeepsSpacesQuotesAndNonAscii()
+        public void ModelToJsonAndBack_KeepsSpacesQuotesBackslashesAndNonAscii()
         {
             string name = "He said \"hi\" & 100% — 你好";
             Assert.Equal(name, db.GetJsonToModel<Goods>(db.MobleToJson(new Goods { NAME = name })).NAME);
+            Assert.Equal(name + "\\", db.GetJsonToModel<Goods>(db.MobleToJson(new Goods { NAME = name + "\\" }, false), false).NAME);
         }
     }
 }
