@@ -499,11 +499,11 @@ namespace Config
 
             string localaddr = string.Empty;
 
-            foreach (var str in localhost.AddressList)
+            foreach (var address in localhost.AddressList)
             {
-                if (str.AddressFamily.ToString() == "InterNetwork")
+                if (address.AddressFamily == AddressFamily.InterNetwork)
                 {
-                    localaddr = str.ToString();
+                    localaddr = address.ToString();
                 }
             }
             return localaddr;
