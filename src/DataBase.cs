@@ -277,7 +277,7 @@ namespace Config
                     {
                         //Specify whether URL encoding is required.
                         if (IsEncod)
-                            zhi = GetEncoding(pro.GetValue(t, null).ToString()).Replace("'", "'").Replace("\"", "\\\"");
+                            zhi = GetEncoding(pro.GetValue(t, null).ToString()).Replace("\"", "\\\"");
                         else
                             zhi = pro.GetValue(t, null).ToString().Replace("\\", "\\\\").Replace("\"", "\\\"");
                     }
@@ -377,7 +377,7 @@ namespace Config
                             break;
                     }
                     //Format dates to specific formats
-                    str = GetEncoding(str).Replace("'", "'").Replace("\"", "\\\"");
+                    str = GetEncoding(str).Replace("\"", "\\\"");
                     ziduan = pro.Name.Replace("S_NBBM", "S_JLNM");
                     strjson += ",\"" + ziduan + "\":\"" + str + "\"";
                 }
