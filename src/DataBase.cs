@@ -85,7 +85,7 @@ namespace Config
                             }
                             catch
                             {
-                                pro.SetValue(_Model,Convert.ToDateTime("0001-01-01 00:00"), null);
+                                pro.SetValue(_Model,DateTime.MinValue, null);
                             }
                             break;
                         case "Int32":
@@ -122,7 +122,7 @@ namespace Config
                                         }
                                         catch
                                         {
-                                            pro.SetValue(_Model, Convert.ToDateTime("0001-01-01 00:00"), null);
+                                            pro.SetValue(_Model, DateTime.MinValue, null);
                                         }
                                         break;
                                     default:    //Conversion Type
@@ -418,7 +418,7 @@ namespace Config
                             }
                             catch
                             {
-                                pro.SetValue(_Model, Convert.ToDateTime("0001-01-01 00:00:00"), null);
+                                pro.SetValue(_Model, DateTime.MinValue, null);
                             }
                             break;
                         case "Int32":
@@ -448,7 +448,7 @@ namespace Config
                                         }
                                         catch
                                         {
-                                            pro.SetValue(_Model, Convert.ToDateTime("0001-01-01 00:00:00"), null);
+                                            pro.SetValue(_Model, DateTime.MinValue, null);
                                         }
                                         break;
                                     default:    //Conversion Type
