@@ -615,8 +615,7 @@ namespace Config
             ht.Add("snum", SNum); //Generated dynamically again and again
             ht.Add("Ipdz", GetIpAddress());
             Info = "{" + Common.GetHashtableToString(ht) + "}";
-            string ResultStr = HttpHelper.HttpPost(Common.GetURL() + "ClxServer/getdataserver", Info, "application/json");
-            return ResultStr;
+            return HttpHelper.HttpPost(Common.GetURL() + "ClxServer/getdataserver", Info, "application/json");
         }
         /// <summary>
         /// Access General Update Interface (UPDATES, UNU, UNITS, UNIT)
@@ -629,8 +628,7 @@ namespace Config
         {
             Ip = GetIpAddress();
             SNum = GetJson_0002(Yhzh);
-            string ResultStr = DBHelperOra.Move_Update(Code, Info, SNum, Yhzh, Ip);
-            return ResultStr;
+            return DBHelperOra.Move_Update(Code, Info, SNum, Yhzh, Ip);
         }
         /// <summary>
         /// Access generic access data to the database
@@ -657,8 +655,7 @@ namespace Config
         {
             Ip = GetIpAddress();
             SNum = GetJson_0002(Yhzh);
-            string ResultStr = DBHelperOra.Move_UpdateByte(Code, Info, Btnr, SNum, Yhzh, Ip);
-            return ResultStr;
+            return DBHelperOra.Move_UpdateByte(Code, Info, Btnr, SNum, Yhzh, Ip);
         }
         /// <summary>
         /// Access email send interface (send mail)
@@ -671,8 +668,7 @@ namespace Config
         {
             Ip = GetIpAddress();
             SNum = GetJson_0002(Yhzh);
-            string ResultStr = DBHelperOra.Move_Mail(Code, Info, SNum, Yhzh, Ip);
-            return ResultStr;
+            return DBHelperOra.Move_Mail(Code, Info, SNum, Yhzh, Ip);
         }
         /// <summary>
         /// Failed to check returned Json
@@ -683,16 +679,15 @@ namespace Config
         {
             if (string.IsNullOrEmpty(ResultStr))
                 return "";
-            string resultInfo = ResultStr;
-            if (resultInfo.Contains("ReCode:"))
+            if (ResultStr.Contains("ReCode:"))
             {
-                JObject root = JObject.Parse(resultInfo);
+                JObject root = JObject.Parse(ResultStr);
                 if (root["root"][0]["ReCode"] != null)
                 {
                     string result = GetUnEncoding(root["root"][0]["ReCode"].ToString());
                 }
             }
-            return resultInfo;
+            return ResultStr;
         }
         #endregion
 
@@ -727,8 +722,7 @@ namespace Config
             //Pre-unit response to an hour and generate the corresponding Md5 encryption string
             SNum = Common.MD5(GetServerTime().ToString("yyyyMMddHH"), 32).ToUpper();
             string ResultStr = AutoUpdaterWebServicesDLL.WSConnection.DBHelperOra.Move_GetDate(Code, Info, SNum, Yhzh, Ip); //Visit the CLXCA status code
-            ResultStr = Move_Check_CLXYY(ResultStr);
-            return ResultStr;
+            return Move_Check_CLXYY(ResultStr);
         }
         /// <summary>
         /// Anti-failure check returned Json
