@@ -23,7 +23,7 @@ namespace Config
         string SNum, info, strJson, Ip;
         #region   545 Forms switch encoding and decro encoding
         /// <summary>
-        /// Ability encoding
+        /// URL encoding
         /// </summary>
         /// <param name="strjson">The string that requires encoding</param>
         /// <returns>Encoding string result</returns>
@@ -32,9 +32,9 @@ namespace Config
             return Common.GetEncoding(strjson);
         }
         /// <summary>
-        /// Ability Deuto Encoding
+        /// URL decoding
         /// </summary>
-        /// <param name="strjson">The string that requires decrim</param>
+        /// <param name="strjson">The string that requires decoding</param>
         /// <returns>Decode the string results</returns>
         string GetUnEncoding(string strjson)
         {
@@ -44,10 +44,10 @@ namespace Config
 
         #region 545 Forms switch Json objects, Json object sets
         /// <summary>
-        /// Monolayer model can be converted to Json
+        /// Json is converted to a monolayer model
         /// </summary>
         /// <typeparam name="T">Class Type Instance</typeparam>
-        /// <param name="Jsonstr">String that requires conversion</param>
+        /// <param name="Json">Json string that requires conversion</param>
         /// <returns>Converted object results</returns>
         public T GetJsonToModel<T>(string Json,bool isEncod = true)
         {
@@ -144,10 +144,10 @@ namespace Config
             return _Model;
         }
         /// <summary>
-        /// List <Model> conversion to Json
+        /// Json is converted to List <Model>
         /// </summary>
         /// <typeparam name="T">Class Type Instance</typeparam>
-        /// <param name="strjson">The String of the String of the String of the Code</param>
+        /// <param name="strjson">Json string of the list</param>
         /// <returns>Conversion Form List</returns>
         public virtual List<T> GetJsonToModelList<T>(string strjson)
         {
@@ -164,7 +164,7 @@ namespace Config
         /// Json conversion DataTable Single Line
         /// </summary>
         /// <param name="strjson">Json String</param>
-        /// <returns>Conversion Data Watch</returns>
+        /// <returns>Converted DataTable</returns>
         public DataTable GetJsonToDataTable(string strjson)
         {
             JToken jToken = JToken.Parse(strjson);
@@ -200,7 +200,7 @@ namespace Config
         /// Json conversion DataTable List
         /// </summary>
         /// <param name="strjson">Json String</param>
-        /// <returns>Conversion Data Watch List</returns>
+        /// <returns>Converted DataTable</returns>
         public DataTable GetJsonToDataTableList(string strjson)
         {
             JToken jToken = JToken.Parse(strjson);
@@ -309,7 +309,7 @@ namespace Config
             return strjson;
         }
         /// <summary>
-        /// List to Json was formed
+        /// MODEL is converted to a root Json form with S_BMMC and S_WJBT
         /// </summary>
         /// <typeparam name="T">Class Type Instance</typeparam>
         /// <param name="t">String that requires conversion</param>
@@ -570,10 +570,10 @@ namespace Config
         /// <summary>
         /// Represent the total data obtained
         /// </summary>
-        /// <param name="TableName">Watch Name</param>
+        /// <param name="TableName">Table Name</param>
         /// <param name="Columns">Field (Separate the English comma)</param>
         /// <param name="StrWhere">Inquiry Statements</param>
-        /// <param name="OrderBy">Xu Order Field</param>
+        /// <param name="OrderBy">Order By Field</param>
         /// <param name="PNum">How many pages access</param>
         /// <param name="PRows">How many lines per page</param>
         /// <param name="YHZH">Account Account</param>
@@ -636,7 +636,7 @@ namespace Config
         /// <param name="Code">Code number</param>
         /// <param name="Info">LJSON structure about data sets</param>
         /// <param name="Yhzh">User Account</param>
-        /// <returns>Execute SQL Data Watch DataTable</returns>
+        /// <returns>Bytes of the query results</returns>
         private byte[] Move_GetByte(string Code, string Info, string Yhzh)
         {
             Ip = GetIpAddress();
